@@ -36,7 +36,7 @@ public class Arrow : MonoBehaviour {
 		animLerp = 0;
 		destroyOnFinish = false;
 	}
-	public void AnimTo(Vector2 pos, bool destroy){
+	public void AnimTo(Vector2 pos, bool destroy = false){
 		// The move starts from the previous target, not the current position, so calling this
 		// mid-animation jumps the arrow.
 		basePos = targetPos;

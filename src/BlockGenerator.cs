@@ -208,7 +208,7 @@ public class BlockGenerator : MonoBehaviour {
 	/// <param name="y">Y position to spawn the block in.</param>
 	/// <param name="moving">If set to <c>true</c> the block is moving in its initial position.</param>
 	/// <param name="initspeed">Initial speed, only important if moving flag is set up.</param>
-	public BlockElement InstantiateBlock(BlockType[,] block, int x, int y, bool moving = true, float initspeed = 20f) {
+	public BlockElement InstantiateBlock(BlockType[,] block, int x, int y = 0, bool moving = true, float initspeed = 20f) {
 		Vector2 size = BlockShapes.BlockSize(block);
         // Flips y from top-down grid rows to world height and subtracts half the block height, so
         // e.g. y 0 in a 10-high grid with a 2-high block gives an offset of 9 - 1 = 8.

@@ -245,7 +245,7 @@ public static class BlockShapes {
 	/// </summary>
 	/// <param name="encoded">Encoded string.</param>
 	/// <param name="separator">Separator char.</param>
-	public static BlockShapeInfo Decode(string encoded, char separator) {
+	public static BlockShapeInfo Decode(string encoded, char separator = ',') {
 		string[] decoded = encoded.Split(separator);
 		Vector2 size = new Vector2(int.Parse(decoded[0]), int.Parse(decoded[1]));
 		// Matches bool's text form "True" as written by Encode.

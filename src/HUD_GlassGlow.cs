@@ -20,7 +20,7 @@ public class HUD_GlassGlow : MonoBehaviour {
 		gameObject.active = false;
 	}
 
-	public static void Flash(Color c, float amount, float speed, bool startAtZero) {
+	public static void Flash(Color c, float amount, float speed, bool startAtZero = false) {
 		thisobj.FlashIntern(c, amount, speed, startAtZero);
 	}
 

@@ -37,7 +37,7 @@ public class LevelManager : MonoBehaviour {
 	}
 	
 #region Levels control flow
-	public void StartGame(int level) {
+	public void StartGame(int level = 1) {
 		mainCamera.SetBarRatio(0.1f);
 		barMainText.FadeOut(40);
 

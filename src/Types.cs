@@ -2,7 +2,7 @@
 /// Serializable so values persist in Unity inspector fields and saved data.
 /// </summary>
 [System.Serializable]
-public enum GameMode {Tutorial, Arcade, TimeAttack, CleanUp, Puzzle}
+public enum GameMode {Tutorial, Arcade, TimeAttack, CleanUp, Puzzle, Zen}
 [System.Serializable]
 public enum BackgroundMode {Vivid, Dark, None}
 [System.Serializable]
