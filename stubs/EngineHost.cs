@@ -227,10 +227,11 @@ namespace UnityEngine
 		{
 			List<Camera> order = cameras.FindAll(c => Object.Alive(c) && c.enabled && c.gameObject.inHierarchy);
 			order.Sort((a, b) => b.depth.CompareTo(a.depth));
+			List<Collider> live = Physics.LiveColliders();
 			foreach (Camera cam in order) {
 				Vector3 view = cam.ScreenToViewportPoint(Input.mouse);
 				if (view.x < 0 || view.x > 1 || view.y < 0 || view.y > 1) continue;
-				RaycastHit[] hits = Physics.Cast(cam.ScreenToWorldPoint(Input.mouse), new Vector3(0, 0, 1), float.PositiveInfinity, cam.cullingMask & ~(1 << 2));
+				RaycastHit[] hits = Physics.Cast(cam.ScreenToWorldPoint(Input.mouse), new Vector3(0, 0, 1), float.PositiveInfinity, cam.cullingMask & ~(1 << 2), live);
 				if (hits.Length == 0) continue;
 				GameObject target = hits[0].collider.gameObject;
 				if (Input.pressed) SendAll(target, "OnMouseDown", null);

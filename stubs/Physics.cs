@@ -21,16 +21,12 @@ namespace UnityEngine
 
 		internal void Box(Vector3 center, Vector3 half)
 		{
-			min = new Vector3(float.MaxValue, float.MaxValue, 0);
-			max = new Vector3(float.MinValue, float.MinValue, 0);
-			for (int i = 0; i < 4; i++) {
-				Vector3 p = transform.TransformPoint(new Vector3(center.x + (i % 2 == 0 ? -half.x : half.x), center.y + (i < 2 ? -half.y : half.y), center.z));
-				min = new Vector3(Math.Min(min.x, p.x), Math.Min(min.y, p.y), p.z);
-				max = new Vector3(Math.Max(max.x, p.x), Math.Max(max.y, p.y), p.z);
-			}
-			float depth = Math.Abs(half.z * transform.lossyScale.z);
-			min.z -= depth;
-			max.z += depth;
+			Vector3 c = transform.TransformPoint(center), s = transform.lossyScale;
+			double a = transform.eulerAngles.z * Math.PI / 180, cos = Math.Abs(Math.Cos(a)), sin = Math.Abs(Math.Sin(a));
+			float hx = Math.Abs(half.x * s.x), hy = Math.Abs(half.y * s.y), hz = Math.Abs(half.z * s.z);
+			float wx = (float)(cos * hx + sin * hy), wy = (float)(sin * hx + cos * hy);
+			min = new Vector3(c.x - wx, c.y - wy, c.z - hz);
+			max = new Vector3(c.x + wx, c.y + wy, c.z + hz);
 		}
 
 		internal bool Overlaps(Collider o)
@@ -101,7 +97,7 @@ namespace UnityEngine
 			step = 0;
 		}
 
-		private static List<Collider> LiveColliders()
+		internal static List<Collider> LiveColliders()
 		{
 			List<Collider> live = new List<Collider>();
 			foreach (Collider c in EngineHost.colliders)
@@ -110,8 +106,10 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// One physics step: trigger messages for the pairs of overlapping colliders (one a trigger) where at
-		/// least one side belongs to a Rigidbody that moved since the last step; a resting body sleeps.
+		/// One physics step. A pair of overlapping colliders (one a trigger) starts touching, with
+		/// OnTriggerEnter, only when one side belongs to a Rigidbody that moved since the last step: a resting
+		/// body sleeps, so a trigger moved onto it sends nothing. A touching pair gets OnTriggerStay while it
+		/// lasts and OnTriggerExit when it parts.
 		/// </summary>
 		internal static void Step()
 		{
@@ -126,22 +124,25 @@ namespace UnityEngine
 			}
 			live.Sort((a, b) => a.min.x.CompareTo(b.min.x));
 
-			HashSet<long> now = new HashSet<long>();
+			HashSet<long> entered = new HashSet<long>();
 			List<KeyValuePair<string, long>> events = new List<KeyValuePair<string, long>>();
 			foreach (Collider m in live) {
 				if (!m.moving) continue;
 				foreach (Collider o in live) {
 					if (o.min.x >= m.max.x) break;
-					if (o == (object)m || !(m.isTrigger || o.isTrigger) || (o.moving && o.id < m.id) || !m.Overlaps(o)) continue;
+					if (o == (object)m || !(m.isTrigger || o.isTrigger) || !m.Overlaps(o)) continue;
 					long key = Key(m, o);
-					now.Add(key);
-					events.Add(new KeyValuePair<string, long>(touching.Add(key) ? "OnTriggerEnter" : "OnTriggerStay", key));
+					if (!touching.Add(key)) continue;
+					entered.Add(key);
+					events.Add(new KeyValuePair<string, long>("OnTriggerEnter", key));
 				}
 			}
 			foreach (long key in new List<long>(touching)) {
 				Collider a = byId[(int)(key >> 32)], b = byId[(int)key];
 				if (!a.Live || !b.Live) touching.Remove(key);
-				else if ((a.moving || b.moving) && !now.Contains(key)) {
+				else if (entered.Contains(key)) continue;
+				else if (a.Overlaps(b)) events.Add(new KeyValuePair<string, long>("OnTriggerStay", key));
+				else {
 					touching.Remove(key);
 					events.Add(new KeyValuePair<string, long>("OnTriggerExit", key));
 				}
@@ -174,12 +175,12 @@ namespace UnityEngine
 		}
 
 		/// <summary>Rays against the colliders' boxes, nearest first; a collider that holds the origin is not hit.</summary>
-		internal static RaycastHit[] Cast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
+		internal static RaycastHit[] Cast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask, List<Collider> live = null)
 		{
 			float length = (float)Math.Sqrt(direction.x * direction.x + direction.y * direction.y + direction.z * direction.z);
 			Vector3 d = direction * (1 / length);
 			List<RaycastHit> hits = new List<RaycastHit>();
-			foreach (Collider c in LiveColliders()) {
+			foreach (Collider c in live ?? LiveColliders()) {
 				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
 				float near = 0, far = maxDistance;
 				bool inside = true;
@@ -190,7 +191,7 @@ namespace UnityEngine
 					float hi = axis == 0 ? c.max.x : axis == 1 ? c.max.y : c.max.z;
 					inside &= o > lo && o < hi;
 					if (Math.Abs(v) < 1e-9f) {
-						if (o < lo || o > hi) far = -1;
+						if (o <= lo || o >= hi) far = -1;
 						continue;
 					}
 					float t0 = (lo - o) / v, t1 = (hi - o) / v;
