@@ -34,7 +34,10 @@ public static class Commands
 			if (words.Length == 3 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
 				&& float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
 				return Click(Scene.mainCamera, new Vector3(x, y, 0));
-			MenuOption item = Items().LastOrDefault(m => TextOf(m.gameObject) == rest && m.GetComponent<BoxCollider>().size.x > 0);
+			int nth = 1, hash = rest.LastIndexOf(" #");
+			if (hash > 0 && int.TryParse(rest.Substring(hash + 2), out nth)) rest = rest.Substring(0, hash);
+			MenuOption item = Items().Where(m => TextOf(m.gameObject) == rest && m.GetComponent<BoxCollider>().size.x > 0)
+				.OrderByDescending(m => m.transform.position.y).ThenBy(m => m.transform.position.x).Skip(nth - 1).FirstOrDefault();
 			if (item == null) return "no item " + rest;
 			return Click(Scene.menuCamera, item.transform.position);
 		case "key":

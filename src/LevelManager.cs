@@ -47,6 +47,7 @@ public class LevelManager : MonoBehaviour {
 
 	private void RunLevel(int level, GameMode mode) {
 		ActiveLevel = level;
+		LatestLevel = level + 1;
 
 		switch (mode) {
 		case GameMode.Tutorial:

@@ -321,6 +321,11 @@ public class MenuManager : MonoBehaviour {
 						levelManager.StartGame(1);
 						break;
 					
+					case "CONTINUE":
+						CloseScreen();
+						levelManager.StartGame(levelManager.LatestLevel);
+						break;
+					
 					case "LEVEL SELECT":
 						CloseScreen();
 						Screen_LevelSelect();
@@ -574,6 +579,7 @@ public class MenuManager : MonoBehaviour {
 			
 			if(itemName == "CONTINUE" && !latestLevel) {
 				c = Color.Lerp(Color.gray, Color.black, 0.75f);
+				itemid_n = string.Empty;
 			}
 			else {c = Color.Lerp(Color.gray, Color.green, 0.5f);}
 			
