@@ -36,7 +36,7 @@ public static class Commands
 				return Click(Scene.mainCamera, new Vector3(x, y, 0));
 			int nth = 1, hash = rest.LastIndexOf(" #");
 			if (hash > 0 && int.TryParse(rest.Substring(hash + 2), out nth)) rest = rest.Substring(0, hash);
-			MenuOption item = Items().Where(m => TextOf(m.gameObject) == rest && m.GetComponent<BoxCollider>().size.x > 0)
+			MenuOption item = Items().Where(m => Collapse(TextOf(m.gameObject)) == Collapse(rest) && m.GetComponent<BoxCollider>().size.x > 0)
 				.OrderByDescending(m => m.transform.position.y).ThenBy(m => m.transform.position.x).Skip(nth - 1).FirstOrDefault();
 			if (item == null) return "no item " + rest;
 			return Click(Scene.menuCamera, item.transform.position);
@@ -83,6 +83,12 @@ public static class Commands
 		Transform t = g.transform.Find("Text0") ?? g.transform.Find("TextNormal");
 		TextMesh text = (t ?? g.transform).GetComponent<TextMesh>();
 		return text != null && text.gameObject.activeInHierarchy && !string.IsNullOrEmpty(text.text) ? text.text : null;
+	}
+
+	/// <summary>Runs of spaces count as one, so "LEVEL 1        0" is clicked as "LEVEL 1 0".</summary>
+	private static string Collapse(string text)
+	{
+		return string.Join(" ", text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
 	}
 
 	private static T Owner<T>(GameObject g) where T : Component
