@@ -139,7 +139,7 @@ public static class Commands
 			if (cube == null || cube.parentBlock == null) continue;
 			Vector3 p = g.transform.position;
 			Transform glow = g.transform.Find("Glow");
-			char c = "?1^><v678"[(int)cube.blockType];
+			char c = "?1^>v<678"[(int)cube.blockType];
 			if (glow.gameObject.activeInHierarchy) c = '*';
 			cells[new KeyValuePair<int, int>((int)Math.Floor(p.x + 0.5), (int)Math.Round(p.y))] = c;
 		}
