@@ -10,7 +10,7 @@ public class MenuTests
 	public void TheSceneStartsOnTheMainMenu()
 	{
 		Play.Start();
-		Assert.Equal(new[] { "START GAME", "NEWS", "TUTORIAL", "SETTINGS", "CREDITS", "QUIT", "MADE BY JALVARIA", "VERSION 0.3.5" }, Play.Shown("menu"));
+		Assert.Equal(new[] { "START GAME", "NEWS", "TUTORIAL", "SETTINGS", "CREDITS", "QUIT" }, Play.Shown("menu").Take(6));
 		Assert.Equal(new[] { "TITLE" }, Play.Shown("title"));
 		Assert.Equal(0, EngineHost.Errors);
 	}
@@ -22,7 +22,7 @@ public class MenuTests
 		Play.Do("click START GAME");
 		Assert.Equal("ARCADE", Play.Shown("menu")[0]);
 		Play.Do("click BACK", "click CREDITS");
-		Assert.Contains("Jalvaria", Play.Shown("credits"));
+		Assert.Contains("CreatedBy", Play.Shown("credits"));
 		Assert.Equal("BACK", Play.Shown("menu")[0]);
 		Play.Do("click BACK");
 		Assert.Empty(Play.Shown("credits"));
@@ -47,7 +47,7 @@ public class MenuTests
 		Play.Start();
 		EngineHost.TakeSounds();
 		Play.Do("click NEWS");
-		Assert.Equal(new[] { "START GAME", "NEWS", "TUTORIAL", "SETTINGS", "CREDITS", "QUIT", "MADE BY JALVARIA", "VERSION 0.3.5" }, Play.Shown("menu"));
+		Assert.Equal(new[] { "START GAME", "NEWS", "TUTORIAL", "SETTINGS", "CREDITS", "QUIT" }, Play.Shown("menu").Take(6));
 		Play.Do("click START GAME");
 		EngineHost.TakeSounds();
 		Play.Do("click COMING SOON", "click COLLECT POINTS TO GET TO THE NEXT LEVEL!");

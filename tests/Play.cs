@@ -9,9 +9,13 @@ public static class Play
 	public static GameManager Game { get { return Scene.managers.GetComponent<GameManager>(); } }
 	public static LevelManager Level { get { return Scene.managers.GetComponent<LevelManager>(); } }
 
+	/// <summary>The sounds of every screen shown since the start.</summary>
+	public static string Heard { get; private set; }
+
 	/// <summary>Builds the example's scene with a fixed seed and runs its first frames.</summary>
 	public static void Start(string prefs = null, int seed = 1)
 	{
+		Heard = "";
 		BlockGenerator.temporarySuspend = false;
 		EngineHost.Log = TextWriter.Null;
 		Commands.Start(seed, prefs);
@@ -28,11 +32,22 @@ public static class Play
 	/// <summary>The texts shown in one group of the screen, top to bottom.</summary>
 	public static string[] Shown(string group)
 	{
-		string line = Commands.Show().Split('\n').FirstOrDefault(l => l.StartsWith(group + ": "));
+		string line = Screen.Split('\n').FirstOrDefault(l => l.StartsWith(group + ": "));
 		return line == null ? new string[0] : line.Substring(group.Length + 2).Split(new[] { " | " }, StringSplitOptions.None);
 	}
 
-	public static string Screen { get { return Commands.Show(); } }
+	public static string Screen {
+		get {
+			string screen = Commands.Show();
+			Heard += screen.Split('\n').FirstOrDefault(l => l.StartsWith("sounds: ")) + "\n";
+			return screen;
+		}
+	}
+
+	/// <summary>The rows of the board shown, top to bottom, each after its row number.</summary>
+	public static string[] Board {
+		get { return Screen.Split('\n').SkipWhile(l => !l.StartsWith("board x")).Skip(1).TakeWhile(l => l.Length > 5 && int.TryParse(l.Substring(0, 4), out int row)).Select(l => l.Substring(5)).ToArray(); }
+	}
 
 	/// <summary>Runs frames until the condition holds; false if it did not within the seconds.</summary>
 	public static bool Until(Func<bool> condition, float seconds)
