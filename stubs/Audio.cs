@@ -71,8 +71,6 @@ namespace UnityEngine
 			started = EngineHost.Now;
 			EngineHost.Played(this);
 		}
-
-		public void Stop() { playing = false; }
 	}
 
 	public static class AudioListener

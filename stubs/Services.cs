@@ -33,7 +33,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum KeyCode { None = 0, Escape = 27 }
+	public enum KeyCode { Escape = 27 }
 
 	public static class Input
 	{
@@ -89,11 +89,8 @@ namespace UnityEngine
 			if (path == null || !File.Exists(path)) return;
 			foreach (string line in File.ReadAllLines(path)) {
 				string[] parts = line.Split('\t');
-				if (parts.Length != 3) continue;
-				string key = Uri.UnescapeDataString(parts[1]), value = Uri.UnescapeDataString(parts[2]);
-				if (parts[0] == "int") values[key] = int.Parse(value, CultureInfo.InvariantCulture);
-				else if (parts[0] == "float") values[key] = float.Parse(value, CultureInfo.InvariantCulture);
-				else values[key] = value;
+				if (parts[0] == "int") values[parts[1]] = int.Parse(parts[2], CultureInfo.InvariantCulture);
+				else values[parts[1]] = float.Parse(parts[2], CultureInfo.InvariantCulture);
 			}
 		}
 
@@ -102,8 +99,7 @@ namespace UnityEngine
 			if (file == null) return;
 			List<string> lines = new List<string>();
 			foreach (KeyValuePair<string, object> pair in values)
-				lines.Add((pair.Value is int ? "int" : pair.Value is float ? "float" : "string") + "\t" + Uri.EscapeDataString(pair.Key) + "\t"
-					+ Uri.EscapeDataString(Convert.ToString(pair.Value, CultureInfo.InvariantCulture)));
+				lines.Add((pair.Value is int ? "int" : "float") + "\t" + pair.Key + "\t" + Convert.ToString(pair.Value, CultureInfo.InvariantCulture));
 			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
 			File.WriteAllLines(file, lines);
 		}
@@ -122,21 +118,13 @@ namespace UnityEngine
 
 		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
 		public static float GetFloat(string key, float defaultValue = 0) { return Get(key, defaultValue); }
-		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 		public static void SetInt(string key, int value) { Set(key, value); }
 		public static void SetFloat(string key, float value) { Set(key, value); }
-		public static void SetString(string key, string value) { Set(key, value); }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
 
 		public static void DeleteKey(string key)
 		{
 			values.Remove(key);
-			Write();
-		}
-
-		public static void DeleteAll()
-		{
-			values.Clear();
 			Write();
 		}
 	}
