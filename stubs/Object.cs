@@ -51,7 +51,6 @@ namespace UnityEngine
 			EngineHost.Created(this);
 		}
 
-		public bool activeSelf { get { return activeFlag; } }
 		public bool activeInHierarchy { get { return inHierarchy; } }
 		/// <summary>Unity 4: reads activeInHierarchy, sets like SetActive.</summary>
 		public bool active { get { return inHierarchy; } set { SetActive(value); } }

@@ -5,8 +5,6 @@ using Xunit;
 /// <summary>J6–J9 and J11: playing levels and the tutorial from the example's scene.</summary>
 public class GameplayTests
 {
-	private static readonly BlockType[,] Column = BlockShapes.Decode("1,8,False,1,1,1,1,1,1,1,1").shape;
-
 	/// <summary>Drops a block into the column of the running level's generator and lets it land.</summary>
 	private static BlockElement Drop(string shape, int column)
 	{
@@ -87,8 +85,7 @@ public class GameplayTests
 		GameManager.UpdateScore(500);
 		BlockElement reinforced = Drop("1,1,False,7", 2);
 		Play.Click(reinforced.transform.position);
-		Play.Screen.ToString();
-		Assert.Contains("ricochet", Play.Heard);
+		Assert.Contains("ricochet", Play.Screen);
 		Assert.True(reinforced.gameObject.activeInHierarchy);
 		Assert.Equal(500, Play.Game.score);
 

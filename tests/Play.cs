@@ -7,7 +7,6 @@ using UnityEngine;
 public static class Play
 {
 	public static GameManager Game { get { return Scene.managers.GetComponent<GameManager>(); } }
-	public static LevelManager Level { get { return Scene.managers.GetComponent<LevelManager>(); } }
 
 	/// <summary>The sounds of every screen shown since the start.</summary>
 	public static string Heard { get; private set; }
