@@ -98,7 +98,7 @@ public static class Commands
 		return null;
 	}
 
-	/// <summary>The screen as text: every visible text grouped by what it belongs to, the board, beams, stars, sounds.</summary>
+	/// <summary>The screen as text: every visible text grouped by what it belongs to, the board, beams, stars, arrows, sounds.</summary>
 	public static string Show()
 	{
 		SortedDictionary<string, List<KeyValuePair<Vector3, string>>> groups = new SortedDictionary<string, List<KeyValuePair<Vector3, string>>>();
@@ -122,6 +122,7 @@ public static class Commands
 			Laser laser = g.GetComponent<Laser>();
 			if (laser != null && laser.GetLength() > 0) sb.AppendLine("beam " + (Vector2)laser.GetStartPos() + " -> " + (Vector2)laser.GetEndPos());
 			if (g.GetComponent<Star>() != null && g.GetComponent<SphereCollider>().enabled) sb.AppendLine("star " + (Vector2)g.transform.position);
+			if (g.GetComponent<Arrow>() != null) sb.AppendLine("arrow " + (Vector2)g.transform.position);
 		}
 		List<PlayedSound> sounds = EngineHost.TakeSounds();
 		if (sounds.Count > 0) sb.AppendLine("sounds: " + string.Join(", ", sounds.Select(s => s.clip + " " + s.pitch.ToString("F2", CultureInfo.InvariantCulture))));

@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -194,21 +196,23 @@ public class GameplayTests
 		Play.Do("click OKAY, BUT HOW?", "wait 1", "click OKAY", "wait 1", "click GOT IT", "wait 1", "click UNDERSTAND", "wait 1");
 		Assert.StartsWith("Click or tap on this block", Play.Shown("help")[0]);
 		Assert.Empty(Play.Shown("help button"));
-		Transform arrow = Play.Find("Arrow").transform;
+		Func<float> arrowX = () => float.Parse(Play.Screen.Split('\n').Single(l => l.StartsWith("arrow (")).Substring(7).Split(',')[0], CultureInfo.InvariantCulture);
+		Assert.Equal(0.5f, arrowX());
 
 		Play.Click(new Vector3(-7.5f, 0, 0));
 		Assert.Equal(22, string.Concat(Play.Board).Count(c => c == '1'));
-		Play.Click(new Vector3(arrow.position.x, 1, 0));
+		Play.Click(new Vector3(arrowX(), 1, 0));
 		Assert.Equal(19, string.Concat(Play.Board).Count(c => c == '1'));
 		Play.Do("wait 1");
 		Assert.StartsWith("If the same beam loops back", Play.Shown("help")[0]);
 		Play.Do("click I SEE", "wait 1");
-		Play.Click(new Vector3(arrow.position.x - 0.5f, 0, 0));
+		Play.Click(new Vector3(arrowX(), 1, 0));
 		Assert.True(Play.Until(() => Play.Board.Any(l => l.Contains("*")), 2));
 		Assert.True(Play.Until(() => Play.Shown("help").FirstOrDefault() == "Quick! Destroy this block while / the clock is still ticking!", 6));
 		Assert.True(Play.Until(() => GameManager.canDestroy, 4));
-		Play.Click(new Vector3(Play.Find("Arrow").transform.position.x, 0, 0));
+		Play.Click(new Vector3(arrowX(), 1, 0));
 		Assert.Empty(Play.Shown("help"));
+		Assert.True(Play.Until(() => !Play.Screen.Contains("arrow ("), 2));
 		Assert.True(Play.Until(() => Play.Shown("help button").Contains("YAY!"), 20));
 		Assert.True(Play.Game.score >= 150);
 		foreach (string button in new[] { "YAY!", "OKAY", "GOT IT!", "GREAT!" }) Play.Do("wait 1", "click " + button);
