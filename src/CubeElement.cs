@@ -280,10 +280,12 @@ public class CubeElement : MonoBehaviour {
 
     public void RegisterLaser(Laser l, int changeIndex) {
         // Removing before adding overwrites the change index of a laser registered again; a plain
-        // Add would throw on a duplicate key.
+        // Add would throw on a duplicate key, and the laser is listed once.
         laser_records.Remove (l);
         laser_records.Add (l, changeIndex);
-        lasers.Add (l);
+        if (!lasers.Contains (l)) {
+            lasers.Add (l);
+        }
         if (!sources.Contains (l.Source ())) {
             sources.Add (l.Source ());
         }

@@ -92,9 +92,7 @@ public class Cursor : MonoBehaviour {
 		//pohyb handlem myši - definuje pozici prùseèíku ("kurzoru")
 		Vector3 cursorPos = camera.ScreenToWorldPoint(TouchMouse.pointerPos);
 		lineHor.position		= new Vector3(lineHor.position.x, cursorPos.y, lineHor.position.z);
-		// Y and z are copied from the horizontal line, which was already moved to the cursor
-		// height on the previous line.
-		lineVer.position		= new Vector3(cursorPos.x, lineHor.position.y, lineHor.position.z);
+		lineVer.position		= new Vector3(cursorPos.x, lineVer.position.y, lineHor.position.z);
 
 		Vector3 centerCursorRawPos = centerCursorCam.ScreenToWorldPoint(TouchMouse.pointerPos);
 		// Keeps the spinner's own z so only x and y follow the pointer on the second camera.

@@ -322,11 +322,11 @@ public class Laser : MonoBehaviour {
 								registeredcubes.Add(currentcube); // keep track of our path 
 								var o = (GameObject) Instantiate(hiss_prefab);
 								o.transform.position = currentcube.transform.position;
+							} else {
+								// otherwise register our trace to the cube and keep on going.
+								currentcube.RegisterLaser(this, changeIndex);
+								registeredcubes.Add(currentcube); // keep track of our path 
 							}
-
-							// otherwise register our trace to the cube and keep on going.
-							currentcube.RegisterLaser(this, changeIndex);
-							registeredcubes.Add(currentcube); // keep track of our path 
 							
 							// set our draw length to the new cube.
 							laserdraw.Position(origin, currentcube.transform.position);
@@ -428,6 +428,7 @@ public class Laser : MonoBehaviour {
 		// instead of being torn down.
 		if (raycast_moving_hit != null && interrupt_collider == raycast_moving_hit && !justdestroy) {
 			travel = true;
+			parentlaser = save_source;
 			StartCoroutine(Travel());
 		} else {
 			foreach (var cube in registeredcubes) {

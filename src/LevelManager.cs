@@ -275,7 +275,7 @@ public class LevelManager : MonoBehaviour {
 				gameManager.textHUD.textUpper.SetText("TIME BONUS");
 				gameManager.textHUD.textMain.SetText(timeBonus.ToString());
 				gameManager.textHUD.textLower.SetText(
-					"PLAY TIME: " + ((int)(secondsElapsed/60)).ToString() + ":" + ((int)(secondsElapsed%60)).ToString());
+					"PLAY TIME: " + ((int)(secondsElapsed/60)).ToString() + ":" + ((int)(secondsElapsed%60)).ToString("00"));
 				
 				gameManager.textHUD.textMain.FadeIn(40);
 				gameManager.textHUD.textLower.FadeIn(40);

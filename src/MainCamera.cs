@@ -72,8 +72,8 @@ public class MainCamera : MonoBehaviour {
 	}
 
 	public void SetBarRatio(float ratio) {
+		bar_old = Mathf.Lerp(bar_old, bar_new, Mathf.Sin(bar_angle));
 		bar_angle = 0;
-		bar_old = bar_new;
 		bar_new = ratio;
 		bar_update = true;
 	}

@@ -581,7 +581,7 @@ public class MenuManager : MonoBehaviour {
 				c = Color.Lerp(Color.gray, Color.black, 0.75f);
 				itemid_n = string.Empty;
 			}
-			else {c = Color.Lerp(Color.gray, Color.green, 0.5f);}
+			else if(itemName == "CONTINUE") {c = Color.Lerp(Color.gray, Color.green, 0.5f);}
 			
 			if(itemName == "LEVEL SELECT") {
 				c = Color.Lerp(Color.magenta, Color.gray, 0.5f);

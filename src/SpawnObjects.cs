@@ -22,7 +22,7 @@ public class SpawnObjects : MonoBehaviour
         {
             // x is -10 + (i*3 % 20), e.g. i=7 gives 21 % 20 = 1, so x = -9. The y band rises 4 per
             // object.
-            Instantiate(obj,new Vector3(-10 + i * 3 % 20,Random.Range(ymin + i * 4,ymax + i * 4),Random.Range(zmin,zmax)),new Quaternion(0,0,0,0));
+            Instantiate(obj,new Vector3(-10 + i * 3 % 20,Random.Range(ymin + i * 4,ymax + i * 4),Random.Range(zmin,zmax)),Quaternion.identity);
         }
 	}	
 }

@@ -53,12 +53,12 @@ public class TravelFlare : MonoBehaviour {
 	}
 
 	void FetchBeam(){
+		// Keeps any overshoot past the end of the previous beam and converts it into a fraction of
+		// the new beam's length.
+		position = (position - (int) position) * length;
 		length = current_beam.GetLength();
 		start = current_beam.GetStartPos ();
 		end = current_beam.GetEndPos ();
-		// Keeps any overshoot past the end of the previous beam and converts it into a fraction of
-		// the new beam's length.
-		position -= (int) position;
 		position /= length;
 		changeIndex = current_beam.changeIndex;
 	}
@@ -100,6 +100,7 @@ public class TravelFlare : MonoBehaviour {
 
 		if (position >= 1){
 			FetchChildrenBeam();
+			if (!initialized) return;
 		}
 
 		transform.position = Vector3.Lerp(start, end, position);

@@ -52,6 +52,37 @@ public class GameplayTests
 	}
 
 	[Fact]
+	public void ALaserRegisteredAgainOnACubeLeavesItWithOneUnregister()
+	{
+		Play.Start();
+		Play.EmptyLevel(1);
+		CubeElement cube = Drop("1,1,False,1", 0).GetElement(0, 0);
+		Laser[] sources = EngineHost.SceneObjects.Select(g => g.GetComponent<Laser>()).Where(l => l != null && l.gameObject.active && l.Source() == l).ToArray();
+		cube.RegisterLaser(sources[0], sources[0].changeIndex);
+		cube.RegisterLaser(sources[1], sources[1].changeIndex);
+		Assert.True(Play.Until(() => Play.Board.Any(l => l.Contains("*")), 2));
+		cube.RegisterLaser(sources[0], sources[0].changeIndex + 1);
+		cube.UnregisterLaser(sources[0], sources[0].changeIndex + 1);
+		Play.Do("wait 1");
+		Assert.DoesNotContain(Play.Board, l => l.Contains("*"));
+	}
+
+	[Fact]
+	public void AHitOnItsOwnBlockRebuildsABranchFromItsParentAfterItFollowedAFallingCube()
+	{
+		Play.Start();
+		Play.EmptyLevel(1);
+		Drop("1,6,False,1,1,1,1,1,1", 15);
+		BlockElement split = Drop("1,9,False,1,1,1,1,1,1,1,1,1", 10);
+		Drop("1,1,False,1", 10);
+		Play.Do("wait 1");
+		Assert.Contains("beam (0.0, 7.0) -> (0.0, 55.0)", Play.Screen);
+		Enumerable.Range(0, 9).Select(y => split.GetElement(0, y)).First(c => c.transform.position.y == 8).NotifyMove();
+		Play.Do("wait 2");
+		Assert.Contains("beam (0.0, 7.0) -> (0.0, 55.0)", Play.Screen);
+	}
+
+	[Fact]
 	public void AClickDestroysABlockAndShowsItsScoreLoss()
 	{
 		Play.Start();

@@ -66,13 +66,15 @@ public class HudTests
 		Camera camera = Play.Find("Cursor").GetComponent<Camera>();
 		PackedSprite solid = Part("CursorCenter", "SpinnerInner", "Solid").GetComponent<PackedSprite>();
 		PackedSprite glow = Part("Cursor", "Horizontal", "ColorGlow").GetComponent<PackedSprite>();
-		EngineHost.SetMouse(new Vector2(960, 540));
+		float vertical = Part("Cursor", "Vertical").position.y;
+		EngineHost.SetMouse(new Vector2(960, 300));
 		EngineHost.SetMouseButton(true);
 		EngineHost.Step();
-		Vector3 point = camera.ScreenToWorldPoint(new Vector3(960, 540, 0));
+		Vector3 point = camera.ScreenToWorldPoint(new Vector3(960, 300, 0));
 		Assert.Equal(point.y, Part("Cursor", "Horizontal").position.y, 4);
 		Assert.Equal(point.x, Part("Cursor", "Vertical").position.x, 4);
-		Vector3 center = Play.Find("Cursor Center Camera").GetComponent<Camera>().ScreenToWorldPoint(new Vector3(960, 540, 0));
+		Assert.Equal(vertical, Part("Cursor", "Vertical").position.y);
+		Vector3 center = Play.Find("Cursor Center Camera").GetComponent<Camera>().ScreenToWorldPoint(new Vector3(960, 300, 0));
 		Assert.Equal((Vector2)center, (Vector2)Play.Find("CursorCenter").transform.position);
 		Assert.Equal(Color.white, solid.Color);
 		EngineHost.SetMouseButton(false);
