@@ -180,7 +180,7 @@ public class BlockElement : MonoBehaviour {
 	/// The update action for this object.
 	/// </summary>
 	void Update() {
-		bool flag = false; // whether we need to update flames on the daughter cubes
+		bool updateFlames = false; // whether we need to update flames on the daughter cubes
 
 		// fall away if it's moving and out of the level grid
 		if(IsMoving() && transform.position.y < -5f)
@@ -191,16 +191,16 @@ public class BlockElement : MonoBehaviour {
 			// While inside a flame the block follows the shared game-wide burn value rather than
 			// keeping its own timer.
 			last_burnProgress = GameManager.burnProgress;
-			flag = true;
+			updateFlames = true;
 		}
 		// if the central block is out of flames, make all the daughters fade their flames
 		else if(last_burnProgress > 0) {
 			// Fades at 2 per second, so a full burn value of 1 clears in half a second.
 			last_burnProgress = Mathf.Max(0, last_burnProgress - Time.deltaTime*2f);
-			flag = true;
+			updateFlames = true;
 		}
 
-		if(flag)
+		if(updateFlames)
 			foreach(CubeElement c in cubelist)
 				c.SetBurnStatus(last_burnProgress);
 
@@ -220,9 +220,9 @@ public class BlockElement : MonoBehaviour {
 		}
 
 		// sometimes, flash the whole block
-		int flashppm = 500; // average number of updates per flash
+		int updatesPerFlash = 500; // average number of updates per flash
 		// Roughly one flash every 500 frames, so the rate changes with frame rate.
-		if(UnityEngine.Random.Range(0, flashppm) == 0)
+		if(UnityEngine.Random.Range(0, updatesPerFlash) == 0)
 			foreach(CubeElement c in cubelist)
 				c.Flash();
 	}
@@ -449,10 +449,10 @@ public class BlockElement : MonoBehaviour {
 	/// <summary>
 	/// Invoked when another block comes to rest.
 	/// </summary>
-	public IEnumerator Notify(BlockElement notme) {
+	public IEnumerator Notify(BlockElement restedBlock) {
 		// Removed at once, before the delay, so a second rest of the same block during the wait
 		// does not notify again.
-		notifylist.Remove(notme);
+		notifylist.Remove(restedBlock);
 		// The fall is delayed, giving a pause before blocks above start to drop.
 		yield return new WaitForSeconds(GameManager.fallDelay);
 		SendNotifications();

@@ -249,13 +249,13 @@ public static class BlockShapes {
 		string[] decoded = encoded.Split(separator);
 		Vector2 size = new Vector2(int.Parse(decoded[0]), int.Parse(decoded[1]));
 		// Matches bool's text form "True" as written by Encode.
-		bool vars = decoded[2] == "True";
+		bool autoVariations = decoded[2] == "True";
 
 		BlockType[,] shape = new BlockType[(int)size.y, (int)size.x];
 		for(int y = 0; y < size.y; y++)
 			for(int x = 0; x < size.x; x++)
 				shape[y,x] = (BlockType)int.Parse(decoded[3+y][x].ToString());
 
-		return new BlockShapeInfo(shape, vars);
+		return new BlockShapeInfo(shape, autoVariations);
 	}
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 public class Credits : MonoBehaviour {
 	private static Credits thisobj;
 
-	private enum t {
+	private enum CreditText {
 		createdBy,
 		font,
 		fontDesc,
@@ -33,7 +33,7 @@ public class Credits : MonoBehaviour {
 
 		// Slots are indexed by the enum values, so TERMINATOR must stay last and every name before
 		// it needs a matching child assigned below.
-		btext = new BeamText[(int)t.TERMINATOR];
+		btext = new BeamText[(int)CreditText.TERMINATOR];
 		avatar = transform.Find("Avatar").GetComponent<PackedSprite>();
 
 		avatarPos = avatar.transform.position;
@@ -41,25 +41,25 @@ public class Credits : MonoBehaviour {
 		// scene position as showProgress goes 0 to 1.
 		avatarPosOff = new Vector3(avatarPos.x + 5, avatarPos.y, avatarPos.z);
 
-		btext[(int)t.createdBy] = transform.Find("CreatedBy").GetComponent<BeamText>();
-		btext[(int)t.font] = transform.Find("Font").GetComponent<BeamText>();
-		btext[(int)t.fontDesc] = transform.Find("FontDesc").GetComponent<BeamText>();
-		btext[(int)t.jalvaria] = transform.Find("Jalvaria").GetComponent<BeamText>();
-		btext[(int)t.music] = transform.Find("Music").GetComponent<BeamText>();
-		btext[(int)t.musicDesc] = transform.Find("MusicDesc").GetComponent<BeamText>();
-		btext[(int)t.seltaDor] = transform.Find("SeltaDor").GetComponent<BeamText>();
-		btext[(int)t.web] = transform.Find("Web").GetComponent<BeamText>();
+		btext[(int)CreditText.createdBy] = transform.Find("CreatedBy").GetComponent<BeamText>();
+		btext[(int)CreditText.font] = transform.Find("Font").GetComponent<BeamText>();
+		btext[(int)CreditText.fontDesc] = transform.Find("FontDesc").GetComponent<BeamText>();
+		btext[(int)CreditText.jalvaria] = transform.Find("Jalvaria").GetComponent<BeamText>();
+		btext[(int)CreditText.music] = transform.Find("Music").GetComponent<BeamText>();
+		btext[(int)CreditText.musicDesc] = transform.Find("MusicDesc").GetComponent<BeamText>();
+		btext[(int)CreditText.seltaDor] = transform.Find("SeltaDor").GetComponent<BeamText>();
+		btext[(int)CreditText.web] = transform.Find("Web").GetComponent<BeamText>();
 		shortBio = transform.Find("ShortBio").GetComponent<TextMesh>();
 	}
 
 	private void Start() {
-		btext[(int)t.createdBy].SetColor(Color.Lerp(Color.yellow, Color.gray, 0.7f));
-		btext[(int)t.seltaDor].SetColor(Color.Lerp(Color.yellow, Color.gray, 0.7f));
-		btext[(int)t.web].SetColor(Color.Lerp(Color.blue, Color.red, 0.75f));
-		btext[(int)t.font].SetColor(Color.Lerp(Color.cyan, Color.gray, 0.5f));
-		btext[(int)t.fontDesc].SetColor(Color.Lerp(Color.green, Color.gray, 0.5f));
-		btext[(int)t.music].SetColor(Color.Lerp(Color.cyan, Color.gray, 0.5f));
-		btext[(int)t.musicDesc].SetColor(Color.Lerp(Color.green, Color.gray, 0.5f));
+		btext[(int)CreditText.createdBy].SetColor(Color.Lerp(Color.yellow, Color.gray, 0.7f));
+		btext[(int)CreditText.seltaDor].SetColor(Color.Lerp(Color.yellow, Color.gray, 0.7f));
+		btext[(int)CreditText.web].SetColor(Color.Lerp(Color.blue, Color.red, 0.75f));
+		btext[(int)CreditText.font].SetColor(Color.Lerp(Color.cyan, Color.gray, 0.5f));
+		btext[(int)CreditText.fontDesc].SetColor(Color.Lerp(Color.green, Color.gray, 0.5f));
+		btext[(int)CreditText.music].SetColor(Color.Lerp(Color.cyan, Color.gray, 0.5f));
+		btext[(int)CreditText.musicDesc].SetColor(Color.Lerp(Color.green, Color.gray, 0.5f));
 		// Runs the hide path so the texts start fading out and Update deactivates the object once
 		// showProgress reaches 0.
 		ShowIntern(false);

@@ -302,13 +302,13 @@ public class CubeElement : MonoBehaviour {
         lasers.Remove (l);
         // A source is dropped only when no remaining laser on this cube comes from it, since
         // several lasers can share one source.
-        bool flag = true;
-        foreach (Laser remainings in lasers) {
-            if (remainings.Source () == l.Source ()) {
-                flag = false;
+        bool sourceGone = true;
+        foreach (Laser remaining in lasers) {
+            if (remaining.Source () == l.Source ()) {
+                sourceGone = false;
             }
         }
-        if (flag) {
+        if (sourceGone) {
             sources.Remove (l.Source());
         }
         if (sources.Count < 2) {

@@ -667,12 +667,12 @@ public class GameManager : MonoBehaviour
 		dimmed = false;
 	}
 	
-	public static void LaEn()
+	public static void EnableLevelLasers()
 	{
 		thisobj.EnableLasers();
 	}
 	
-	public static void LaDi()
+	public static void DisableLevelLasers()
 	{
 		thisobj.DisableLasers();
 	}

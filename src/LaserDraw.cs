@@ -34,14 +34,14 @@ public class LaserDraw : MonoBehaviour {
 		line.transform.localScale = new Vector3(length, line.transform.localScale.y, line.transform.localScale.z);
 		line.transform.position = new Vector3(0, 0, zpos) + (Vector3) Vector2.Lerp(point0, point1, .5f);
 
-		Vector2 temporary_v2 = point0 - point1;
+		Vector2 direction = point0 - point1;
 		// Vector2.Angle only gives 0 to 180, so the sign is taken from y to cover the full circle.
 		float mirror = 1;
-		if (temporary_v2.y < 0) {
+		if (direction.y < 0) {
 			mirror *= -1;
 		}
 		
-		line.transform.eulerAngles = new Vector3(0, 0, Vector2.Angle(temporary_v2, Vector2.right) * mirror);
+		line.transform.eulerAngles = new Vector3(0, 0, Vector2.Angle(direction, Vector2.right) * mirror);
 	}
 	
 	public void SetWidth(float width, bool flicker = false) {

@@ -93,9 +93,9 @@ public class LevelInfo
         {
             i++;
             // Laser heights are scaled by the same factor and truncated, so 15 × 0.6 becomes 9.
-            int ht = (int) (Int32.Parse(split[i])*heightMod);
+            int height = (int) (Int32.Parse(split[i])*heightMod);
             i++;
-            lasers.Add(new LaserPos(ht, split[i] == "True"));
+            lasers.Add(new LaserPos(height, split[i] == "True"));
             i++;
         }
     }

@@ -64,16 +64,16 @@ public class LevelManager : MonoBehaviour {
 	}
 
 	private LevelInfo TutorialLevel() {
-		var temp = new LevelInfo();
-		temp.levelFullWidth = true;
-		temp.levelGoal = "TUTORIAL";
-		temp.levelName = string.Empty;
-		temp.levelHeight = GameManager.LevelHeightForWidth(19, true);
-		temp.levelNumber = 0;
+		var tutorial = new LevelInfo();
+		tutorial.levelFullWidth = true;
+		tutorial.levelGoal = "TUTORIAL";
+		tutorial.levelName = string.Empty;
+		tutorial.levelHeight = GameManager.LevelHeightForWidth(19, true);
+		tutorial.levelNumber = 0;
 
-		temp.useGenerator = false;
-		temp.targetScore = 10000;
-		return temp;
+		tutorial.useGenerator = false;
+		tutorial.targetScore = 10000;
+		return tutorial;
 	}
 	
 	public void EndGame() {

@@ -486,7 +486,7 @@ public class MenuManager : MonoBehaviour {
 		string[] items = {"START GAME", "NEWS", "TUTORIAL", "SETTINGS", "CREDITS", "QUIT"};
 		float posY = 13.75f;
 		foreach(string itemName in items) {
-			string itemid_n = itemName;
+			string itemID = itemName;
 			Color c = Color.gray;
 			if(itemName == "START GAME") {
 				c = Color.Lerp(Color.gray, Color.green, 0.5f);
@@ -496,9 +496,9 @@ public class MenuManager : MonoBehaviour {
 			}
 			if(itemName == "NEWS") {
 				c = Color.Lerp(Color.gray, Color.black, 0.75f);
-				itemid_n = string.Empty;
+				itemID = string.Empty;
 			}
-			CreateMenuOption(itemid_n, "MAIN", itemName, c, new Vector2(0.0f, posY), 0.85f);
+			CreateMenuOption(itemID, "MAIN", itemName, c, new Vector2(0.0f, posY), 0.85f);
 			
 			// Spreads the items over 15 units, e.g. 6 items are 2.5 apart starting at 13.75.
 			posY -= 15.0f / items.Length;
@@ -567,19 +567,19 @@ public class MenuManager : MonoBehaviour {
 		float posY = 13.75f;
 		
 		// LevelManager.LatestLevel equal to 0 is taken to mean no level has been played yet.
-		bool latestLevel = levelManager.LatestLevel != 0;
+		bool levelPlayed = levelManager.LatestLevel != 0;
 		
 		foreach(string itemName in items) {
-			string itemid_n = itemName;
+			string itemID = itemName;
 			
 			Color c = Color.gray;
-			if(itemName == "NEW GAME" && latestLevel) {
+			if(itemName == "NEW GAME" && levelPlayed) {
 				c = Color.Lerp(Color.gray, Color.green, 0.5f);
 			}
 			
-			if(itemName == "CONTINUE" && !latestLevel) {
+			if(itemName == "CONTINUE" && !levelPlayed) {
 				c = Color.Lerp(Color.gray, Color.black, 0.75f);
-				itemid_n = string.Empty;
+				itemID = string.Empty;
 			}
 			else if(itemName == "CONTINUE") {c = Color.Lerp(Color.gray, Color.green, 0.5f);}
 			
@@ -591,12 +591,12 @@ public class MenuManager : MonoBehaviour {
 				c = Color.Lerp(Color.gray, Color.red, 0.5f);
 			}
 			
-			CreateMenuOption(itemid_n, "STARTGAME", itemName, c, new Vector2(0.0f, posY), 0.85f);
+			CreateMenuOption(itemID, "STARTGAME", itemName, c, new Vector2(0.0f, posY), 0.85f);
 			if(itemName == "NEW GAME") {
 				CreateMenuOption(string.Empty, "STARTGAME", "START LEVEL 1", Color.Lerp(c, Color.black, 0.5f), new Vector2(0.0f, posY - 1.6f), 0.35f);
 			}
 			if(itemName == "CONTINUE") {
-				CreateMenuOption(string.Empty, "STARTGAME", latestLevel ? "CONTINUE WITH LEVEL " + levelManager.LatestLevel : "YOU HAVEN'T PLAYED ANY LEVEL YET", Color.Lerp(c, Color.black, 0.5f), new Vector2(0.0f, posY - 1.6f), 0.35f);
+				CreateMenuOption(string.Empty, "STARTGAME", levelPlayed ? "CONTINUE WITH LEVEL " + levelManager.LatestLevel : "YOU HAVEN'T PLAYED ANY LEVEL YET", Color.Lerp(c, Color.black, 0.5f), new Vector2(0.0f, posY - 1.6f), 0.35f);
 			}
 			if(itemName == "LEVEL SELECT") {
 				CreateMenuOption(string.Empty, "STARTGAME", "START WITH ANY LEVEL", Color.Lerp(Color.cyan, Color.gray, 0.5f), new Vector2(0.0f, posY - 1.6f), 0.35f);
@@ -713,19 +713,19 @@ public class MenuManager : MonoBehaviour {
 	
 	public void Screen_LevelSelect() {
 		// The saved page is read before the list is drawn; both reads come from the same key.
-		int currentLLSP = LastLevelSelectPage;
+		int pageStart = LastLevelSelectPage;
 		
 		Screen_LevelList(LastLevelSelectPage);
 		
 		bool showPrev = false;
 		bool showNext = false;
 		
-		if(currentLLSP > 0) {
+		if(pageStart > 0) {
 			showPrev = true;
 		}
 		
 		// The next arrow is offered only if at least one level lies past this page of 5.
-		if(currentLLSP + 5 < Levels.arcade.Length) {
+		if(pageStart + 5 < Levels.arcade.Length) {
 			showNext = true;
 		}
 		
