@@ -67,7 +67,6 @@ public class AudioManager : MonoBehaviour {
 		laserHum.loop = true;
 		laserHum.volume = 1;
 		laserHum.pitch = 0;
-			laserHum.pitch = 0;
 			laserHum.Play();
 		
 		scoreCount = gameObject.AddComponent<AudioSource>();

@@ -173,7 +173,7 @@ public class CubeElement : MonoBehaviour {
             }else{
                 // When both blocks are moving and the other is lower, this block's speed is reset
                 // so the two do not push through each other.
-                if (c.GetComponent<CubeElement>().IsMoving ()) {
+                if (ce.IsMoving ()) {
                     if (c.transform.position.y < transform.position.y)
                         parentBlock.ResetSpeed ();
                 }
@@ -428,6 +428,5 @@ public class CubeElement : MonoBehaviour {
         }
         coll.size = new Vector3 (sizex, sizey, coll.size.z);
         coll.center = new Vector3 (centerx, centery, coll.center.z);
-        return;
     }
 }

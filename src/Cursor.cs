@@ -84,7 +84,7 @@ public class Cursor : MonoBehaviour {
 		depthChangeAlpha = Mathf.Clamp01(depthChangeAlpha);
 
 		if (depthChangeAlpha == 0) {
-			camera.depth = (float) newDepth;
+			camera.depth = newDepth;
 		}
 
 		glowColor = HSBColor.ToColor( new HSBColor(GameManager.hueProgress, 1, 1) );

@@ -224,7 +224,7 @@ public class GameManager : MonoBehaviour
 				average += element.Center;
 				element.Burn();
 			}
-			Vector2 avg = average / (float)cubeList.Count;
+			Vector2 avg = average / cubeList.Count;
 			UpdateComboScore(prevCubes, avg);
 			
 			//cleanup
@@ -323,7 +323,7 @@ public class GameManager : MonoBehaviour
 		if (Star.starCount == 0) starCount = 0;
 		
 		
-	//	//now to make this resolution-independent
+		//now to make this resolution-independent
 		scoreTextObj.transform.position = new Vector3(
 			-((Screen.width / (Screen.height * 0.1f)) - 2f), 
 			scoreTextObj.transform.position.y, 
@@ -372,8 +372,6 @@ public class GameManager : MonoBehaviour
 		burnProgress = 0f;
 		intern_burnProgress = 0f;
 		lasersEnabled = false;
-		burnProgress = 0f;
-		intern_burnProgress = 0f;	
 		countScoreTrigger = 0f;
 		paused = false;
 		comboCount = 0;
@@ -592,7 +590,7 @@ public class GameManager : MonoBehaviour
 		int maxBlockHeight = BlockShapes.MaxBlockHeight(level.blocks);
 		int maxLevelWidth = MaxLevelWidth(level.levelHeight, level.levelFullWidth);
 		blocksHeight = level.levelHeight;
-		mainCamera.SetSize((float)level.levelHeight / 2f);
+		mainCamera.SetSize(level.levelHeight / 2f);
 		
 		if (levelManager.ActiveGameMode == GameMode.Zen) mainCamera.SetBottom(-2);
 		else mainCamera.SetBottom(0);
@@ -602,7 +600,7 @@ public class GameManager : MonoBehaviour
 		//instantiate floor
 		if (floor == null) floor = ((GameObject)Object.Instantiate(floor_prefab)).GetComponent<Floor>();
 		floor.transform.position = new Vector3(0f, -2.5f, 0f);
-		floor.transform.localScale = new Vector3((float)maxLevelWidth, 4f, 1f);
+		floor.transform.localScale = new Vector3(maxLevelWidth, 4f, 1f);
 		
 		//instantiate blockgenerator
 		blockgen = ((GameObject)Object.Instantiate(blockGenerator_prefab)).GetComponent<BlockGenerator>();
@@ -613,7 +611,7 @@ public class GameManager : MonoBehaviour
 		}
 		blockgen.blockModifiers = level.blockModifiers;
 		blockgen.Setup(maxLevelWidth, maxBlockHeight);
-		blockgen.transform.position = new Vector3((float)maxLevelWidth / -2f + 0.5f, level.levelHeight + maxBlockHeight * 2f, 0f);
+		blockgen.transform.position = new Vector3(maxLevelWidth / -2f + 0.5f, level.levelHeight + maxBlockHeight * 2f, 0f);
 		if (level.useGenerator) blockgen.StartGeneration();
 		
 		
@@ -754,7 +752,7 @@ public class GameManager : MonoBehaviour
 		}
 		lastStarTempHover = ((GameObject)Object.Instantiate(thisobj.temporaryHoverText_prefab)).GetComponent<TemporaryHoverText>();
 		lastStarTempHover.Show(star.transform.position, starScore.ToString(), Color.yellow, 40f, 2f);
-		UpdateScore(100 + (thisobj.starCount) * 25);
+		UpdateScore(100 + thisobj.starCount * 25);
 		// Returns the count from before this star was added.
 		return thisobj.starCount++;
 	}

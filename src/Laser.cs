@@ -23,7 +23,6 @@ public class Laser : MonoBehaviour {
 			// Raycasts and the open-ended draw reach four times the board height.
 			return GameManager.blocksHeight*4;
 		}
-		set { }
 	}
 
 	public Color laserColor { get; private set; }
@@ -46,7 +45,6 @@ public class Laser : MonoBehaviour {
 
 		sourcelaser = null;
 		parentlaser = null;
-		pathfinding = false;
 		// The increment goes before clearing the cubes, so any later call still tied to the old
 		// index belongs to the old run.
 		changeIndex++;

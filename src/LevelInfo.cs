@@ -47,7 +47,7 @@ public class LevelInfo
         // On Android, levels taller than 12 are scaled down to 12 and shorter ones are kept. For
         // example, height 20 gives a factor of 12/20 = 0.6.
         if (Application.platform == RuntimePlatform.Android)
-            heightMod = (float) Mathf.Min(levelHeight, 12)/(float) levelHeight;
+            heightMod = (float) Mathf.Min(levelHeight, 12)/levelHeight;
         else
             heightMod = 1;
 

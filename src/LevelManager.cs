@@ -83,8 +83,8 @@ public class LevelManager : MonoBehaviour {
 
 		barMainText.FadeIn(40);
 		// The level ends before the reset.
-		GetComponent<GameManager>().EndLevel(false);
-		GetComponent<GameManager>().ResetGame(false);
+		gameManager.EndLevel(false);
+		gameManager.ResetGame(false);
 	}
 
 	public void LevelFinished(bool won) {
@@ -275,7 +275,7 @@ public class LevelManager : MonoBehaviour {
 				gameManager.textHUD.textUpper.SetText("TIME BONUS");
 				gameManager.textHUD.textMain.SetText(timeBonus.ToString());
 				gameManager.textHUD.textLower.SetText(
-					"PLAY TIME: " + ((int)(secondsElapsed/60)).ToString() + ":" + ((int)(secondsElapsed%60)).ToString("00"));
+					"PLAY TIME: " + (secondsElapsed/60).ToString() + ":" + (secondsElapsed%60).ToString("00"));
 				
 				gameManager.textHUD.textMain.FadeIn(40);
 				gameManager.textHUD.textLower.FadeIn(40);

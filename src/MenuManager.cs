@@ -140,7 +140,7 @@ public class MenuManager : MonoBehaviour {
 		// PlayerPrefs.
 		backgroundMode = (BackgroundMode)PlayerPrefs.GetInt("BG_MODE", 0);
 		
-		(Screen.sleepTimeout) = (-1);
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 	}
 	
 	void Start() {
@@ -157,10 +157,10 @@ public class MenuManager : MonoBehaviour {
 	/// once.
 	/// </summary>
 	private MenuOption CreateMenuOption(string itemID, string screenID, string text, Color c, Vector2 position, float size) {
-		MenuOption menuitem = ((GameObject)(Instantiate(menuItem_prefab))).GetComponent<MenuOption>();
+		MenuOption menuitem = ((GameObject)Instantiate(menuItem_prefab)).GetComponent<MenuOption>();
 		menuitem.Configure(itemID, screenID, text, c);
 		menuitem.transform.position = position;
-		menuitem.transform.localScale = (new Vector3(size, size, 1.0f));
+		menuitem.transform.localScale = new Vector3(size, size, 1.0f);
 		
 		currentItems.Add(menuitem);
 		
@@ -176,7 +176,7 @@ public class MenuManager : MonoBehaviour {
 	
 	
 	public static void Clicked(string itemID, string screenID) {
-		(thisobj).ClickedIntern(itemID, screenID);
+		thisobj.ClickedIntern(itemID, screenID);
 	}
 	
 	/// <summary>
@@ -396,7 +396,7 @@ public class MenuManager : MonoBehaviour {
 				switch(itemID) {
 					case "RESUME":
 						CloseScreen();
-						GetComponent<GameManager>().Resume();
+						gameManager.Resume();
 						break;
 					
 					case "REOPEN":
@@ -413,7 +413,7 @@ public class MenuManager : MonoBehaviour {
 					
 					case "END GAME CONFIRMED":
 						CloseScreen();
-						GetComponent<LevelManager>().EndGame();
+						levelManager.EndGame();
 						Screen_StartGame();
 						break;
 				}
@@ -756,7 +756,7 @@ public class MenuManager : MonoBehaviour {
 				return;
 			}
 			// Colours shift from yellow to cyan down the five rows, i from 0 to 4.
-			Color c = Color.Lerp(Color.yellow, Color.cyan, ((float)i) / 4.0f);
+			Color c = Color.Lerp(Color.yellow, Color.cyan, i / 4.0f);
 			c = Color.Lerp(c, Color.white, 0.25f);
 				string leveltext = "LEVEL " + (i + 1 + start).ToString();
 				string scoretext = string.Empty;

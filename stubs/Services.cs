@@ -33,6 +33,11 @@ namespace UnityEngine
 		}
 	}
 
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+	}
+
 	public enum KeyCode { Escape = 27 }
 
 	public static class Input
