@@ -3,7 +3,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Static class for predefined block shapes, modifications and encoding and encoding functionality.
+/// Static class for predefined block shapes, modifications and encoding and decoding functionality.
 /// </summary>
 public static class BlockShapes {
 	

@@ -89,7 +89,7 @@ public class Cursor : MonoBehaviour {
 
 		glowColor = HSBColor.ToColor( new HSBColor(GameManager.hueProgress, 1, 1) );
 		
-		//pohyb handlem myši - definuje pozici prùseèíku ("kurzoru")
+		//pohyb handlem myši - definuje pozici průsečíku ("kurzoru")
 		Vector3 cursorPos = camera.ScreenToWorldPoint(TouchMouse.pointerPos);
 		lineHor.position		= new Vector3(lineHor.position.x, cursorPos.y, lineHor.position.z);
 		lineVer.position		= new Vector3(cursorPos.x, lineVer.position.y, lineHor.position.z);
@@ -99,7 +99,7 @@ public class Cursor : MonoBehaviour {
 		centerCursorPos = new Vector3(centerCursorRawPos.x, centerCursorRawPos.y, centerPos.position.z);
 		centerPos.position = centerCursorPos;
 
-		// control na barvy støedového spinneru
+		// control na barvy středového spinneru
 		releaseTimeElapsed += Time.deltaTime;
 
 		// v okamžiku pressnutí

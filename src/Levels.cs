@@ -1,17 +1,17 @@
 using UnityEngine;
 /// <summary>
 /// Level definitions stored as newline-separated text, one string per level, each ending in
-/// LEVEL_DATA_END; the parser is not shown, so only the visible layout is described here.
+/// LEVEL_DATA_END; LevelInfo reads and writes this form.
 /// </summary>
 public static class Levels
 {
 	/// <summary>
-	/// Each BLOCK gives width, height, a flag, then one row string per height line (for example
-	/// "3\n2\nTrue\n011\n110" is a 3-by-2 shape). The WEIGHT entries after the blocks follow the
-	/// same order as the blocks, so adding or removing a block means adding or removing its weight
-	/// too. Lines like "0.1|6" come before MODEND, and each LASER entry has a number followed by a
-	/// flag. Row digits other than 0 and 1 (7 and 8) appear in some levels, so row cells are not
-	/// only on/off.
+	/// Each BLOCK gives width, height, whether rotated and mirrored variations are added, then one
+	/// row string per height line (for example "3\n2\nTrue\n011\n110" is a 3-by-2 shape). The WEIGHT
+	/// entries after the blocks follow the same order as the blocks, so adding or removing a block
+	/// means adding or removing its weight too. Block modifiers, "probability|type" such as "0.1|6",
+	/// come before MODEND, and each LASER entry has a height followed by whether it stands on the
+	/// left. Row digits are BlockType values, so 7 and 8 give reinforced and cross-explosion cubes.
 	/// </summary>
 	public static string[]     arcade = new string[] {
 

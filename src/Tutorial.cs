@@ -43,8 +43,8 @@ public class Tutorial : MonoBehaviour {
 		HelpHUD.ShowMessage("These are glass blocks.\nThey are the main elements of this game.", "OKAY", "TUTORIAL_NEXT",
 			Color.Lerp(Color.green, Color.white, 0.25f));
 		
-		// Each Decode string gives width, height, a flag, then one row string per row; the last
-		// argument is the column slot.
+		// Each Decode string gives width, height, the variations flag, then one row string per
+		// row; the last argument is the column slot.
 		BlockElement blFirst = gameManager.blockgen.InstantiateBlock(BlockShapes.Decode("3,2,False,110,011").shape, 2);
 		yield return new WaitForSeconds(0.15f);
 		// Not kept in a variable, so it is protected at once; the named blocks are protected

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J6–J9 and J11: playing levels and the tutorial from the example's scene.</summary>
+/// <summary>Playing levels and the tutorial from the example's scene.</summary>
 public class GameplayTests
 {
 	/// <summary>Drops a block into the column of the running level's generator and lets it land.</summary>

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J17: the scene helpers, each on an object of its own with its public fields set.</summary>
+/// <summary>The scene helpers, each on an object of its own with its public fields set.</summary>
 public class HelperTests
 {
 	/// <summary>An inactive object, so fields are set before its Awake.</summary>

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J16: the camera and the HUD, through the example's scene.</summary>
+/// <summary>The camera and the HUD, through the example's scene.</summary>
 public class HudTests
 {
 	private static Transform Part(string root, params string[] path)

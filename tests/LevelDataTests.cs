@@ -4,7 +4,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>J12: level data — LevelInfo, BlockShapes, BlockModifier, Levels.</summary>
+/// <summary>Level data — LevelInfo, BlockShapes, BlockModifier, Levels.</summary>
 public class LevelDataTests
 {
 	[Fact]

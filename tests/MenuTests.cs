@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J1–J5 and J10: the menus, from the example's scene, by clicks on the texts shown.</summary>
+/// <summary>The menus, from the example's scene, by clicks on the texts shown.</summary>
 public class MenuTests
 {
 	[Fact]

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J13–J15: progress, audio and the object pool, through the example's scene.</summary>
+/// <summary>Progress, audio and the object pool, through the example's scene.</summary>
 public class SystemsTests
 {
 	[Fact]
